@@ -1,0 +1,99 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using DG.Tweening;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Builds one progress row per achievement and shows a dissolving banner in the scene when an
+/// achievement is reached.
+/// </summary>
+public class AchievementWindow : Window
+{
+	private void Start()
+	{
+		// Rows are matched by position to ActiveAchievements in UpdateCurrentAchievementDisplay.
+		for (int i = 0; i < AchievementManager.Instance.NumberOfAchievements; i++)
+		{
+			this.objectives.Add(UnityEngine.Object.Instantiate<GameObject>(this.currentAchievementPrefab, this.currentAchievementPanel.transform));
+		}
+		EventManager.Instance.OnNewAchievementUnlockedEvent += new EventManager.AchievementState(this.DisplayNewAchievement);
+		EventManager.Instance.OnAchievementAchievedEvent += new EventManager.AchievementState(this.DisplayAchievementArchieved);
+		EventManager.Instance.OnUpdateAchievementDisplay += new EventManager.AchievementEvents(this.UpdateCurrentAchievementDisplay);
+	}
+
+	private void DisplayNewAchievement(Achievement _newAchievement)
+	{
+	}
+
+	private void DisplayAchievementArchieved(Achievement _completedAchievement)
+	{
+		// The banner spawns 700 units ahead of the camera and is tracked in all_obj until it is
+		// destroyed.
+		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.AchievementPrefab, new Vector3(UnityEngine.Camera.main.transform.position.x, UnityEngine.Camera.main.transform.position.y, UnityEngine.Camera.main.transform.position.z + 700f), Quaternion.identity);
+		GameManagerScript.all_obj.Add(gameObject);
+		// The format has only {0}, so the banner shows only the name.
+		gameObject.GetComponentInChildren<TextMesh>().text = string.Format("{0}", _completedAchievement.Name, _completedAchievement.GetAchievementObjective());
+		base.StartCoroutine(this.Dissolve(gameObject));
+	}
+
+	private IEnumerator Dissolve(GameObject achievement)
+	{
+		// Each banner gets its own material copy, so the dissolve tween leaves DissolveMat
+		// unchanged.
+		Material mymat = new Material(this.DissolveMat);
+		achievement.GetComponentInChildren<Renderer>().material = mymat;
+		achievement.GetComponentInChildren<Renderer>().material.SetFloat("_Dissolvepower", 0f);
+		achievement.GetComponentInChildren<Renderer>().material.DOFloat(1f, "_Dissolvepower", 2f);
+		// The 4 seconds include the 2-second fade-in, so the banner stays fully shown for about 2
+		// seconds before the 2-second fade-out.
+		yield return new WaitForSeconds(4f);
+		achievement.GetComponentInChildren<Renderer>().material.DOFloat(0f, "_Dissolvepower", 2f);
+		yield return new WaitForSeconds(2f);
+		GameManagerScript.all_obj.Remove(achievement);
+		UnityEngine.Object.Destroy(achievement);
+		yield break;
+	}
+
+	private void UpdateCurrentAchievementDisplay()
+	{
+		for (int i = 0; i < this.objectives.Count; i++)
+		{
+			// Row i reads ActiveAchievements[i], so that list needs at least as many entries as
+			// there are rows.
+			this.objectives[i].GetComponent<ObjectiveUIElement>().Text.text = AchievementManager.Instance.ActiveAchievements[i].GetAchievementObjective() + " - " + AchievementManager.Instance.ActiveAchievements[i].GetProgression() + "%";
+			if (AchievementManager.Instance.ActiveAchievements[i].State == AchievementState.Achieved)
+			{
+				this.objectives[i].transform.GetChild(0).GetComponentInChildren<Image>().enabled = true;
+				// Strike width is 0.0162 per character + 0.125. For example, 30 characters gives
+				// 0.611.
+				this.objectives[i].transform.GetChild(0).transform.GetChild(0).GetComponentInChildren<RectTransform>().localScale = new Vector3(0.0162f * (float)this.objectives[i].GetComponent<ObjectiveUIElement>().Text.text.Length + 0.125f, 1f, 1f);
+			}
+			else
+			{
+				this.objectives[i].transform.GetChild(0).GetComponentInChildren<Image>().enabled = false;
+			}
+		}
+	}
+
+	[SerializeField]
+	private GameObject currentAchievementPanel;
+
+	[SerializeField]
+	private GameObject currentAchievementPrefab;
+
+	[SerializeField]
+	private GameObject newAchievedAchievementPanel;
+
+	[SerializeField]
+	private GameObject newAchievedAchievementPrefab;
+
+	[SerializeField]
+	private GameObject AchievementPrefab;
+
+	private List<GameObject> objectives = new List<GameObject>();
+
+	public Material DissolveMat;
+}
