@@ -26,6 +26,8 @@ public class AchievementWindow : Window
 
 	private void DisplayNewAchievement(Achievement _newAchievement)
 	{
+		GameObject element = UnityEngine.Object.Instantiate<GameObject>(this.newAchievedAchievementPrefab, this.newAchievedAchievementPanel.transform);
+		element.GetComponent<NewAchievedUIElement>().Text.text = _newAchievement.GetAchievementObjective();
 	}
 
 	private void DisplayAchievementArchieved(Achievement _completedAchievement)

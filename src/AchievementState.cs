@@ -1,0 +1,7 @@
+public enum AchievementState
+{
+    Disable,
+    Inactive,
+    Active,
+    Achieved
+}

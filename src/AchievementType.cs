@@ -1,0 +1,5 @@
+public enum AchievementType
+{
+    Global,
+    InGame
+}

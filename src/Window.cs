@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of the game's UI windows.
+/// </summary>
+public class Window : MonoBehaviour
+{
+}

@@ -1,0 +1,2 @@
+// Stand-in for TextMeshPro's namespace (not the package): AchievementWindow imports it and calls nothing of it.
+namespace TMPro { }
