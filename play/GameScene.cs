@@ -298,7 +298,7 @@ public class GameScene
             generator.SetActive(false);
             var gen = generator.AddComponent<PropsProceduralGeneration>();
             gen.Props = new List<GameObject> { Prop("Rock" + b, "Obstacle", 6, 12, false, false), Prop("Pine" + b, null, 3, 5, false, false) };
-            gen.probability = new List<float> { 1f, 0.3f };
+            gen.probability = new List<float> { 1f, 0.25f };
             gen.BIG_Props = new List<GameObject> { Prop("BigPeak" + b, null, 40, 60, true, true) };
             bm.PropsGenerators.Add(generator);
             generators.Add(gen);

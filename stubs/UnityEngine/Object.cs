@@ -233,6 +233,7 @@ namespace UnityEngine
         [NonSerialized] internal GameObject owner;
 
         public GameObject gameObject { get { return owner; } }
+        public new string name { get { return owner.name; } set { owner.name = value; } }
         public Transform transform { get { return owner.transform; } }
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
