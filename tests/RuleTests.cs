@@ -36,6 +36,8 @@ public class RuleTests
         Assert.Equal(new[] { 0, 3, 6 }, AchievementManager.Instance.ActiveAchievements.Select(a => a.ID));
         Host.Frames(10);
         Assert.Equal(new[] { 1, 4, 7 }, AchievementManager.Instance.ActiveAchievements.Select(a => a.ID));
+        Assert.Equal(new[] { "Explode 3 times in one game", "Run 1000 meters in one game", "Run 2000 meters in one game without hitting a block" },
+            s.NewObjectivesPanel.transform.Cast<Transform>().Skip(3).Select(t => t.GetComponent<NewAchievedUIElement>().Text.text));
     }
 
     [Fact]
