@@ -126,15 +126,21 @@ namespace DG.Tweening
 
         public static Tweener To<T>(Func<T> getter, Action<T> setter, T endValue, float duration)
         {
-            return new Tweener(null, () => Pack(getter()), v => setter((T)Unpack(v)), Pack(endValue), duration);
+            return To(null, getter, setter, endValue, duration);
         }
 
-        internal static float[] Pack(object value)
+        /// <summary>A tween of a float or a Vector3, dropped once its target is destroyed.</summary>
+        internal static Tweener To<T>(object target, Func<T> getter, Action<T> setter, T endValue, float duration)
+        {
+            return new Tweener(target, () => Pack(getter()), v => setter((T)Unpack(v)), Pack(endValue), duration);
+        }
+
+        static float[] Pack(object value)
         {
             return value is Vector3 v ? new[] { v.x, v.y, v.z } : new[] { (float)value };
         }
 
-        internal static object Unpack(float[] v)
+        static object Unpack(float[] v)
         {
             return v.Length == 3 ? new Vector3(v[0], v[1], v[2]) : (object)v[0];
         }
@@ -181,44 +187,34 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        static Tweener Vector(Transform t, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration)
-        {
-            return new Tweener(t, () => DOTween.Pack(get()), v => set((Vector3)DOTween.Unpack(v)), DOTween.Pack(end), duration);
-        }
-
-        static Tweener Single(object target, Func<float> get, Action<float> set, float end, float duration)
-        {
-            return new Tweener(target, () => new[] { get() }, v => set(v[0]), new[] { end }, duration);
-        }
-
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration)
         {
-            return Vector(t, () => t.position, v => t.position = v, endValue, duration);
+            return DOTween.To(t, () => t.position, v => t.position = v, endValue, duration);
         }
 
         public static Tweener DORotate(this Transform t, Vector3 endValue, float duration)
         {
-            return Vector(t, () => t.eulerAngles, v => t.rotation = Quaternion.Euler(v), endValue, duration);
+            return DOTween.To(t, () => t.eulerAngles, v => t.rotation = Quaternion.Euler(v), endValue, duration);
         }
 
         public static Tweener DOMoveX(this Transform t, float endValue, float duration)
         {
-            return Single(t, () => t.position.x, x => t.position = new Vector3(x, t.position.y, t.position.z), endValue, duration);
+            return DOTween.To(t, () => t.position.x, x => t.position = new Vector3(x, t.position.y, t.position.z), endValue, duration);
         }
 
         public static Tweener DOMoveY(this Transform t, float endValue, float duration)
         {
-            return Single(t, () => t.position.y, y => t.position = new Vector3(t.position.x, y, t.position.z), endValue, duration);
+            return DOTween.To(t, () => t.position.y, y => t.position = new Vector3(t.position.x, y, t.position.z), endValue, duration);
         }
 
         public static Tweener DOScaleY(this Transform t, float endValue, float duration)
         {
-            return Single(t, () => t.localScale.y, y => t.localScale = new Vector3(t.localScale.x, y, t.localScale.z), endValue, duration);
+            return DOTween.To(t, () => t.localScale.y, y => t.localScale = new Vector3(t.localScale.x, y, t.localScale.z), endValue, duration);
         }
 
         public static Tweener DOFloat(this Material m, float endValue, string property, float duration)
         {
-            return Single(m, () => m.GetFloat(property), f => m.SetFloat(property, f), endValue, duration);
+            return DOTween.To(m, () => m.GetFloat(property), f => m.SetFloat(property, f), endValue, duration);
         }
     }
 }

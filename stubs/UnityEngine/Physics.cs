@@ -3,6 +3,7 @@
 // OnCollisionEnter / OnTriggerEnter, and raycasts.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -93,7 +94,7 @@ namespace UnityEngine
         {
             var now = new HashSet<(Collider, Collider)>();
             var enters = new List<(Collider, Collider)>();
-            Collider[] all = Host.colliders.FindAll(c => c.Live).ToArray();
+            List<Collider> all = Host.colliders.FindAll(c => c.Live);
             foreach (Rigidbody rb in Host.rigidbodies.ToArray())
             {
                 if (rb.destroyed || !rb.gameObject.activeInHierarchy) continue;
@@ -105,7 +106,7 @@ namespace UnityEngine
                 if (sphere == null || !sphere.Live) continue;
                 foreach (Collider other in all)
                 {
-                    if (other.gameObject == rb.gameObject || !other.Live) continue;
+                    if (other.gameObject == rb.gameObject) continue;
                     if (!Touch(rb, sphere, other)) continue;
                     var pair = (sphere, other);
                     now.Add(pair);
@@ -151,7 +152,7 @@ namespace UnityEngine
             {
                 // The centre is inside the box: out through the nearest face.
                 float[] gaps = { c.x - min.x, max.x - c.x, c.y - min.y, max.y - c.y, c.z - min.z, max.z - c.z };
-                int face = Array.IndexOf(gaps, Math.Min(Math.Min(Math.Min(gaps[0], gaps[1]), Math.Min(gaps[2], gaps[3])), Math.Min(gaps[4], gaps[5])));
+                int face = Array.IndexOf(gaps, gaps.Min());
                 Vector3[] normals = { -Vector3.right, Vector3.right, -Vector3.up, Vector3.up, -Vector3.forward, Vector3.forward };
                 normal = normals[face];
                 push = gaps[face] + r;
