@@ -53,13 +53,12 @@ public class GameScene
 
     GameObject Prefab(string name, string tag = null) { return Make(name, Vector3.zero, prefabs, tag); }
 
-    static T Box<T>(GameObject go, Vector3 size, Vector3 center, bool trigger = false) where T : Collider, new()
+    static void Box(GameObject go, Vector3 size, Vector3 center, bool trigger = false)
     {
-        var box = go.AddComponent<T>();
-        if (box is BoxCollider b) b.size = size;
+        var box = go.AddComponent<BoxCollider>();
+        box.size = size;
         box.center = center;
         box.isTrigger = trigger;
-        return box;
     }
 
     static Renderer Paint(GameObject go, Material material)
@@ -184,7 +183,7 @@ public class GameScene
     static GameObject Chunk(string name, Vector3 position, Transform parent)
     {
         GameObject chunk = Make(name, position, parent, "Ground");
-        Box<BoxCollider>(chunk, new Vector3(600, 10, 1200), new Vector3(0, -5, 0));
+        Box(chunk, new Vector3(600, 10, 1200), new Vector3(0, -5, 0));
         Paint(chunk, null);
         return chunk;
     }
@@ -283,13 +282,13 @@ public class GameScene
 
             GameObject portal = Prefab("Portal" + b, "Portal");
             portal.transform.localScale = new Vector3(600, 4, 40);
-            Box<BoxCollider>(portal, Vector3.one, Vector3.zero, true);
+            Box(portal, Vector3.one, Vector3.zero, true);
             var index = portal.AddComponent<PortalIndex>();
             index.index = b + 1;
             GameObject prePortal = Make("PrePortal", Vector3.zero, portal.transform, "PrePortal");
             prePortal.transform.localPosition = new Vector3(0, 10, 0);
             prePortal.transform.localScale = Vector3.one;
-            Box<BoxCollider>(prePortal, Vector3.one, Vector3.zero, true);
+            Box(prePortal, Vector3.one, Vector3.zero, true);
             index.PrePortalEffect = prePortal.AddComponent<ParticleSystem>();
             PortalPrefabs.Add(portal);
 
@@ -312,7 +311,7 @@ public class GameScene
     {
         GameObject prop = Prefab(name, tag);
         prop.SetActive(active);
-        if (tag != null) Box<BoxCollider>(prop, Vector3.one, Vector3.zero);
+        if (tag != null) Box(prop, Vector3.one, Vector3.zero);
         Paint(prop, propMat);
         var options = prop.AddComponent<PropOptions>();
         options.min_size = min;
@@ -345,7 +344,7 @@ public class GameScene
         GameObject root = Make("MiniBiome" + b, new Vector3(3000 + 2000 * b, 0, 0), null, "MiniBiome");
         GameObject terrain = Make("Terrain", Vector3.zero, root.transform, "MiniBiome");
         terrain.transform.localPosition = Vector3.zero;
-        Box<BoxCollider>(terrain, new Vector3(600, 10, 600), new Vector3(0, -5, 0));
+        Box(terrain, new Vector3(600, 10, 600), new Vector3(0, -5, 0));
         GameObject cube = Make("GenerationCube", root.transform.position + new Vector3(0, 100, 0), root.transform);
 
         GameObject cam = Make("BiomeCamera" + b, root.transform.position + new Vector3(0, 40, -200), root.transform);

@@ -11,6 +11,9 @@ public class Skidmarks : MonoBehaviour
 
 	private const int MAX_MARKS = 1024;
 
+	// The two triangles of a quad, as corners of lastl, lastr, posl, posr.
+	private static readonly int[] QUAD_CORNERS = { 0, 2, 1, 2, 3, 1 };
+
 	private struct MarkSection
 	{
 		public Vector3 pos;
@@ -101,10 +104,9 @@ public class Skidmarks : MonoBehaviour
 			vertices[q * 4 + 3] = mark.posr;
 			colors[q * 4] = colors[q * 4 + 1] = new Color(1f, 1f, 1f, mark.lastIntensity);
 			colors[q * 4 + 2] = colors[q * 4 + 3] = new Color(1f, 1f, 1f, mark.intensity);
-			int[] corners = { 0, 2, 1, 2, 3, 1 };
 			for (int c = 0; c < 6; c++)
 			{
-				triangles[q * 6 + c] = q * 4 + corners[c];
+				triangles[q * 6 + c] = q * 4 + QUAD_CORNERS[c];
 			}
 			q++;
 		}
