@@ -21,8 +21,6 @@ namespace UnityEngine
         public static bool operator ==(Object a, Object b) { return IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b); }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return !IsNull(o); }
-        public override bool Equals(object other) { return ReferenceEquals(this, other); }
-        public override int GetHashCode() { return base.GetHashCode(); }
 
         /// <summary>Takes effect at the end of the frame, children with their parent.</summary>
         public static void Destroy(Object obj)
@@ -30,7 +28,6 @@ namespace UnityEngine
             if (obj) Host.toDestroy.Add(obj);
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)(Object)Clone(original as GameObject, null, false, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)(Object)Clone(original as GameObject, parent, false, null); }
         public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object { return (T)(Object)Clone(original as GameObject, parent, instantiateInWorldSpace, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
@@ -155,7 +152,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
         public bool activeSelf { get { return activeSelfRaw; } }
         public bool activeInHierarchy
@@ -233,9 +229,9 @@ namespace UnityEngine
         [NonSerialized] internal GameObject owner;
 
         public GameObject gameObject { get { return owner; } }
-        public new string name { get { return owner.name; } set { owner.name = value; } }
+        public new string name { get { return owner.name; } }
         public Transform transform { get { return owner.transform; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
+        public string tag { get { return owner.tag; } }
         public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
     }

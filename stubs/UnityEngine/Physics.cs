@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Vector3 normal;
-        public float distance;
         public Collider collider;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
@@ -184,7 +183,7 @@ namespace UnityEngine
                 {
                     best = t;
                     found = true;
-                    hitInfo = new RaycastHit { point = origin + dir * t, normal = normal, distance = t, collider = col };
+                    hitInfo = new RaycastHit { point = origin + dir * t, normal = normal, collider = col };
                 }
             }
             return found;

@@ -124,7 +124,7 @@ namespace UnityEngine
         {
             readonly ParticleSystem system;
             internal EmissionModule(ParticleSystem system) { this.system = system; }
-            public float rateOverDistance { get { return system.rateOverDistance; } set { system.rateOverDistance = value; } }
+            public float rateOverDistance { set { system.rateOverDistance = value; } }
         }
 
         public struct MainModule
@@ -155,11 +155,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { texture = texture };
         }
     }
 

@@ -17,9 +17,9 @@ namespace UnityEngine
         [NonSerialized] private List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
+        public Quaternion localRotation { set { localRot = value; } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
