@@ -1,6 +1,8 @@
 // The start: reads typed commands, feeds them to the engine stand-in as touches and keys, runs the
 // frames and prints what the screen shows, in words.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
@@ -52,6 +54,38 @@ public static class Program
     static string V(Vector3 v) { return string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0}, {2:0.0})", v.x, v.y, v.z); }
     static string F(float f) { return f.ToString("0.00", CultureInfo.InvariantCulture); }
 
+    /// <summary>The rocks and portals on the slope from the leader's z to 300 ahead, nearest first.</summary>
+    static void Ahead(StringBuilder s, GameManagerScript game, BiomeManager bm)
+    {
+        GameObject leader = game.Snowballs.Find(ball => ball.GetComponent<SnowballScript>().isLeader);
+        if (leader == null) return;
+        float z = leader.transform.position.z;
+        var lines = new List<KeyValuePair<float, string>>();
+        foreach (GameObject rock in GameObject.FindGameObjectsWithTag("Obstacle"))
+        {
+            Vector3 p = rock.transform.position;
+            if (p.z < z || p.z > z + 300 || InPreview(rock.transform)) continue;
+            lines.Add(new KeyValuePair<float, string>(p.z, string.Format(CultureInfo.InvariantCulture, "  rock at ({0:0.0}, {1:0.0}), width {2:0.0}",
+                p.x, p.z, rock.GetComponent<Collider>().bounds.extents.x * 2)));
+        }
+        foreach (PortalIndex portal in UnityEngine.Object.FindObjectsOfType<PortalIndex>())
+        {
+            float pz = portal.transform.position.z;
+            if (pz < z || pz > z + 300) continue;
+            GameObject cam = bm.BiomeCameras[portal.index - 1];
+            lines.Add(new KeyValuePair<float, string>(pz, "  portal to biome " + (portal.index - 1) + " at " + pz.ToString("0.0", CultureInfo.InvariantCulture)
+                + " (preview: field of view " + F(cam.GetComponent<Camera>().fieldOfView) + ", " + cam.GetComponent<FakePropGenerator>().SpawnedObj.Count + " props)"));
+        }
+        foreach (var line in lines.OrderBy(l => l.Key)) s.AppendLine(line.Value);
+    }
+
+    /// <summary>Whether the object stands in a portal's preview (under the object tagged MiniBiome).</summary>
+    static bool InPreview(Transform t)
+    {
+        for (; t != null; t = t.parent) if (t.tag == "MiniBiome") return true;
+        return false;
+    }
+
     /// <summary>What the screen shows, in words.</summary>
     public static string Screen(GameScene scene)
     {
@@ -68,6 +102,7 @@ public static class Program
             s.AppendLine("  ball" + (b.isLeader ? " (leader)" : "") + " at " + V(ball.transform.position) + ", speed " + F(b.real_speed) + ", scale " + F(ball.transform.localScale.x));
         }
         s.AppendLine("camera at " + V(scene.Camera.transform.position) + ", field of view " + F(scene.Camera.GetComponent<Camera>().fieldOfView));
+        Ahead(s, game, bm);
         s.AppendLine("menu alpha " + F(scene.MenuTitle.canvasRenderer.GetAlpha()) + ", flash alpha " + F(scene.Flash.canvasRenderer.GetAlpha()));
         foreach (Transform row in scene.ObjectivesPanel.transform)
             s.AppendLine("  objective: " + row.GetComponent<ObjectiveUIElement>().Text.text + (row.GetChild(0).GetComponent<Image>().enabled ? "  [struck]" : ""));
