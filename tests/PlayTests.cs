@@ -17,9 +17,10 @@ public class PlayTests
         Scene.Hold();
         Host.Frames(165);
         float leader = s.StartBall.transform.position.z;
-        var ahead = Program.Screen(s).Split('\n').Select(l => Regex.Match(l, @"^  (?:rock at \(-?[\d.]+, |portal to biome \d at )(-?[\d.]+)")).Where(m => m.Success).ToArray();
+        string screen = Program.Screen(s);
+        var ahead = screen.Split('\n').Select(l => Regex.Match(l, @"^  (?:rock at \(-?[\d.]+, |portal to biome \d at )(-?[\d.]+)")).Where(m => m.Success).ToArray();
         float[] z = ahead.Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
-        Assert.Contains("  portal to biome 1 at ", Program.Screen(s));
+        Assert.Contains("  portal to biome 1 at ", screen);
         Assert.True(z.Length > 2);
         Assert.Equal(z.OrderBy(v => v), z);
         Assert.All(z, v => Assert.InRange(v, leader, leader + 300));
