@@ -322,12 +322,15 @@ public class GameManagerScript : MonoBehaviour
             }
         }
 
-        if (oldLeader != null)
+        // A ball already taken out of the group this frame (split or lost) still runs until it is
+        // destroyed, and does not take the lead.
+        if (oldLeader != null && Snowballs.Contains(newLeader))
         {
             oldLeader.GetComponent<SnowballScript>().direction_cube = newLeader.GetComponent<SnowballScript>().direction_cube;
             oldLeader.GetComponent<SnowballScript>().isLeader = false;
             newLeader.GetComponent<SnowballScript>().direction_cube = DirectionCube.transform;
             newLeader.GetComponent<SnowballScript>().isLeader = true;
+            Leader = newLeader.transform;
             Camera.main.GetComponent<CameraScript>().player = newLeader.transform;
         }
     }

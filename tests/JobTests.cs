@@ -65,7 +65,7 @@ public class JobTests
         Assert.All(s.Game.Snowballs, b => Assert.InRange(b.transform.localScale.x, half - 0.01f, half));
         GameObject left = s.Game.Snowballs.OrderBy(b => b.transform.position.x).First();
         Assert.True(Scene.Ball(left).isLeader);
-        Assert.Equal(left.transform, s.Game.Leader);
+        Assert.Same(left.transform, s.Game.Leader);
         Assert.Contains(GameManagerScript.all_obj, o => o != null && o.name == "Explosion(Clone)");
         Assert.Single(s.Game.SideCubes);
     }
@@ -81,8 +81,15 @@ public class JobTests
         Host.Frames(2);
         Assert.True(Scene.Ball(ahead).isLeader);
         Assert.False(Scene.Ball(s.StartBall).isLeader);
-        Assert.Equal(s.DirectionCube.transform, Scene.Ball(ahead).direction_cube);
-        Assert.Equal(sideCube, Scene.Ball(s.StartBall).direction_cube);
+        Assert.Same(s.DirectionCube.transform, Scene.Ball(ahead).direction_cube);
+        Assert.Same(sideCube, Scene.Ball(s.StartBall).direction_cube);
+        Assert.Same(ahead.transform, s.Game.Leader);
+
+        // Lost this frame, it still runs until destroyed, and does not take the lead back.
+        s.Game.DestroySnowball(ahead, false);
+        Host.Frames(1);
+        Assert.True(Scene.Ball(s.StartBall).isLeader);
+        Assert.Same(s.StartBall.transform, s.Game.Leader);
     }
 
     [Fact]

@@ -63,8 +63,8 @@ public class RuleTests
         GameObject heir = s.Game.Snowballs[1];
         s.Game.DestroySnowball(s.StartBall, false);
         Assert.True(Scene.Ball(heir).isLeader);
-        Assert.Equal(s.DirectionCube.transform, Scene.Ball(heir).direction_cube);
-        Assert.Equal(heir.transform, s.Game.Leader);
+        Assert.Same(s.DirectionCube.transform, Scene.Ball(heir).direction_cube);
+        Assert.Same(heir.transform, s.Game.Leader);
         Assert.Single(s.Game.SideCubes);
         Host.Frames(1);
 
@@ -75,7 +75,7 @@ public class RuleTests
         Assert.Equal(new Vector3(dc.x, s.Camera.transform.position.y + 10, dc.z + 10), dropped.transform.position);
         Assert.Equal(1.5f, dropped.transform.localScale.x);
         Assert.True(Scene.Ball(dropped).isLeader);
-        Assert.Equal(dropped.transform, s.Game.Leader);
+        Assert.Same(dropped.transform, s.Game.Leader);
     }
 
     [Fact]
