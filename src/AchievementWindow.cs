@@ -55,6 +55,9 @@ public class AchievementWindow : Window
 		achievement.GetComponentInChildren<Renderer>().material.DOFloat(0f, "_Dissolvepower", 2f);
 		yield return new WaitForSeconds(2f);
 		GameManagerScript.all_obj.Remove(achievement);
+		// The banner's material copies go with it.
+		UnityEngine.Object.Destroy(achievement.GetComponentInChildren<Renderer>().material);
+		UnityEngine.Object.Destroy(mymat);
 		UnityEngine.Object.Destroy(achievement);
 		yield break;
 	}
@@ -63,8 +66,14 @@ public class AchievementWindow : Window
 	{
 		for (int i = 0; i < this.objectives.Count; i++)
 		{
-			// Row i reads ActiveAchievements[i], so that list needs at least as many entries as
-			// there are rows.
+			// Row i reads ActiveAchievements[i]. Once the chains run out, fewer achievements are
+			// active than there are rows, and the rows left over are shown empty.
+			if (i >= AchievementManager.Instance.ActiveAchievements.Count)
+			{
+				this.objectives[i].GetComponent<ObjectiveUIElement>().Text.text = "";
+				this.objectives[i].transform.GetChild(0).GetComponentInChildren<Image>().enabled = false;
+				continue;
+			}
 			this.objectives[i].GetComponent<ObjectiveUIElement>().Text.text = AchievementManager.Instance.ActiveAchievements[i].GetAchievementObjective() + " - " + AchievementManager.Instance.ActiveAchievements[i].GetProgression() + "%";
 			if (AchievementManager.Instance.ActiveAchievements[i].State == AchievementState.Achieved)
 			{

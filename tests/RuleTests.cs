@@ -38,6 +38,16 @@ public class RuleTests
         Assert.Equal(new[] { 1, 4, 7 }, AchievementManager.Instance.ActiveAchievements.Select(a => a.ID));
         Assert.Equal(new[] { "Explode 3 times in one game", "Run 1000 meters in one game", "Run 2000 meters in one game without hitting a block" },
             s.NewObjectivesPanel.transform.Cast<Transform>().Skip(3).Select(t => t.GetComponent<NewAchievedUIElement>().Text.text));
+
+        // Once the chains run out, the rows with no achievement left are empty.
+        for (int set = 3; set <= 4; set++)
+        {
+            for (int i = 0; i < set; i++) EventManager.Instance.CallOnRockHitExplosion();
+            EventManager.Instance.CallOnMovement(1000 * set);
+            Host.Frames(35);
+        }
+        Assert.Equal(new[] { "Run 10000 meters in one game - 0%", "", "" }, Scene.Rows(s));
+        Assert.Equal(new[] { false, false, false }, Scene.Struck(s));
     }
 
     [Fact]
