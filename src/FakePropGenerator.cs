@@ -43,13 +43,15 @@ public class FakePropGenerator : MonoBehaviour {
 					float r = UnityEngine.Random.value;
 					int j = 0;
 					// Picks uniformly among props whose threshold is at least the roll r. If every
-					// threshold is below r, index is empty and Random.Range(0, 0) returns 0, which
-					// makes index[0] throw.
+					// threshold is below r, no prop is placed here.
 					foreach (var x in probability){
 						if (x >= r){
 							index.Add(j);
 						}
 						j+=1;
+					}
+					if (index.Count == 0){
+						continue;
 					}
 					int i_prop = index[UnityEngine.Random.Range(0, index.Count)];
 					GameObject spawned = Instantiate(Props[i_prop], hit.point, Quaternion.identity);

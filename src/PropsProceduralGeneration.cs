@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Pooled scenery for one biome. Props and probability are parallel lists. Each pool holds
-/// probability times 100 copies, and a pool that runs dry throws when a prop is picked.
+/// probability times 100 copies, and a pool that runs dry places nothing until props return.
 /// </summary>
 public class PropsProceduralGeneration : MonoBehaviour
 {
@@ -77,15 +77,23 @@ public class PropsProceduralGeneration : MonoBehaviour
                     foreach (float p in probability)
                     {
                         // Only props whose probability is at least a random draw are candidates,
-                        // so higher values are picked more often. If none qualify the list is
-                        // empty and picking one throws.
+                        // so higher values are picked more often. If none qualify, or the pool
+                        // picked is empty, no prop is placed here.
                         if (p >= randomValue)
                         {
                             validIndices.Add(j);
                         }
                         j++;
                     }
+                    if (validIndices.Count == 0)
+                    {
+                        continue;
+                    }
                     int indexPool = validIndices[Random.Range(0, validIndices.Count)];
+                    if (RouleMaPool[indexPool].Count == 0)
+                    {
+                        continue;
+                    }
                     NewProp = RouleMaPool[indexPool][0];
                     NewProp.transform.position = terrain.point;
                     if (NewProp.GetComponent<PropOptions>().hit_normal)

@@ -248,6 +248,9 @@ public class JobTests
         Host.Frames(1);
         Assert.Empty(preview.SpawnedObj);
         Assert.Contains(Object.FindObjectsOfType<PropOptions>(), p => p.fake_prop && p.transform.position.x < 2000);
+        preview.probability = new System.Collections.Generic.List<float> { 0.5f, 0.25f };
+        preview.GenerateProp();
+        Assert.InRange(preview.SpawnedObj.Count, 1, 14);
         portal.transform.position = new Vector3(0, 10, s.Camera.transform.position.z - 11);
         Host.Frames(1);
         Assert.True(portal == null);
@@ -265,6 +268,11 @@ public class JobTests
         PropOptions placed = Object.FindObjectsOfType<PropOptions>().First(p => !p.fake_prop && !p.big_props);
         Assert.True(Physics.Raycast(placed.transform.position + Vector3.up, -Vector3.up, out RaycastHit hit, 2f) && hit.transform.tag == "Ground" || placed.GetComponent<Collider>() != null);
         Assert.Equal(0, placed.transform.position.y, 0);
+
+        for (int i = 0; i < 80; i++) gen.GenerateProp(gen.gameObject);
+        Assert.Empty(gen.RouleMaPool[0]);
+        gen.probability = new System.Collections.Generic.List<float> { 0.5f, 0.25f };
+        for (int i = 0; i < 10; i++) gen.GenerateProp(gen.gameObject);
     }
 
     [Fact]
