@@ -23,6 +23,8 @@ public class SnowballScript : MonoBehaviour
 		// leader's velocity.
 		this.decalage = UnityEngine.Random.Range(0.5f, 0.8f);
 		this.rb = base.transform.GetComponent<Rigidbody>();
+		// A ball that starts under a held finger does not take that finger as a new press.
+		this.mouse_held = Input.GetMouseButton(0) && !Input.GetMouseButtonDown(0);
 		if (!this.isLeader)
 		{
 			// Followers start at the leader's current forward speed.
@@ -66,8 +68,9 @@ public class SnowballScript : MonoBehaviour
 	private void FixedUpdate()
 	{
 		// Mouse button events are paired with Input.touches[0], so these paths need at least one
-		// active touch.
-		if (Input.GetMouseButtonDown(0))
+		// active touch. A press or release is taken from the held state against the last physics
+		// step, since a frame may run no physics step and its button-down or -up would be missed.
+		if (Input.GetMouseButton(0) && !this.mouse_held)
 		{
 			if (this.last_mousepos == Vector3.zero)
 			{
@@ -76,10 +79,11 @@ public class SnowballScript : MonoBehaviour
 			}
 			this.StartPos = Input.touches[0].position;
 		}
-		if (Input.GetMouseButtonUp(0))
+		if (!Input.GetMouseButton(0) && this.mouse_held)
 		{
 			this.last_mousepos = new Vector2((float)Screen.width / 2f, (float)Screen.height / 2f) * (1f / this.amplitude);
 		}
+		this.mouse_held = Input.GetMouseButton(0);
 		if (Input.GetMouseButton(0))
 		{
 			this.first_touch = true;
@@ -90,7 +94,7 @@ public class SnowballScript : MonoBehaviour
 			this.Newpos.z = Vector3.Distance(UnityEngine.Camera.main.transform.position, base.transform.position);
 			if (this.isLeader)
 			{
-				float x = UnityEngine.Camera.main.ScreenToWorldPoint(this.Newpos * this.amplitude).x;
+				float x = UnityEngine.Camera.main.ScreenToWorldPoint(new Vector3(this.Newpos.x * this.amplitude, this.Newpos.y * this.amplitude, this.Newpos.z)).x;
 				// Steering target is clamped to x within -115 to 115.
 				if (x > 115f)
 				{
@@ -332,6 +336,8 @@ public class SnowballScript : MonoBehaviour
 	private Vector3 StartPos;
 
 	private Vector3 Newpos;
+
+	private bool mouse_held;
 
 	private float decalage;
 }

@@ -36,6 +36,14 @@ public class JobTests
         Input.HostTouchUp(0);
         Host.Frames(60);
         Assert.True(rb.velocity.z < fast / 2);
+
+        // A press on a frame that runs no physics step still starts the drag where the finger is.
+        Application.targetFrameRate = 1000;
+        Input.HostTouchDown(0, new Vector2(840, 960));
+        Host.Frames(60);
+        float depth = Vector3.Distance(s.Camera.transform.position, s.StartBall.transform.position);
+        float centre = s.Camera.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(540, 960, depth)).x;
+        Assert.InRange(s.DirectionCube.transform.position.x, centre - 1, centre + 1);
     }
 
     [Fact]
