@@ -45,6 +45,9 @@ public class BackgroundScript : MonoBehaviour
 
     void FixedUpdate()
     {
+        // Reading material below makes a copy of the biome's material each tick, so the copy from
+        // the last tick is destroyed first.
+        Destroy(this.GetComponent<Renderer>().material);
         this.GetComponent<Renderer>().material = Camera.main.GetComponent<BiomeManager>().BG_materials[Camera.main.GetComponent<BiomeManager>().currentBiome].myList[(MaterialIndex-1)];
         EndColor = Camera.main.GetComponent<BiomeManager>().DaytimeManagers[Camera.main.GetComponent<BiomeManager>().currentBiome].MountainsEndColor;
         StartColor = Camera.main.GetComponent<BiomeManager>().DaytimeManagers[Camera.main.GetComponent<BiomeManager>().currentBiome].MountainsStartColor;
@@ -145,5 +148,10 @@ public class BackgroundScript : MonoBehaviour
         float distance_ratio = ((transform.position.z - start_bg.position.z) / (target.position.z - start_bg.position.z));
         this.GetComponent<Renderer>().material.color = Color32.Lerp(StartColor, EndColor, distance_ratio);
 
+    }
+
+    void OnDestroy()
+    {
+        Destroy(this.GetComponent<Renderer>().material);
     }
 }

@@ -310,6 +310,9 @@ public class JobTests
         Scene.Hold();
         GameObject nearest = s.Mountains[0];
         float before = nearest.transform.localPosition.z;
+        Material copy = nearest.GetComponent<Renderer>().material;
+        Host.Frames(1);
+        Assert.True(copy == null);
         Host.Frames(200);
         Assert.True(nearest == null || nearest.transform.localPosition.z < before);
         Assert.True(Scene.Until(() => s.Mountains.Any(m => m == null), 900));
