@@ -19,21 +19,18 @@ public class PropsProceduralGeneration : MonoBehaviour
     // BIG_Props sont plus rare 
 
     //Portal Sytem
-    private float tmp;
-    /// <summary>
-    /// Distance marks for the last big prop and the last portal, beside tmp for small props.
-    /// </summary>
-    private float tmp2;
-    private float tmp3;
+    private float last_props_distance;
+    private float last_big_props_distance;
+    private float last_portal_distance;
     private float distance_trigger;
-    private float distance_trigger2;
-    private float distance_trigger3;
+    private float big_props_distance_trigger;
+    private float portal_distance_trigger;
 
     void OnEnable()
     {
         distance_trigger = 200.0f;
-        distance_trigger2 = Random.Range(1000, 2000);
-        distance_trigger3 = Random.Range(200, 400);
+        big_props_distance_trigger = Random.Range(1000, 2000);
+        portal_distance_trigger = Random.Range(200, 400);
         for (int i = 0; i < Props.Count; i++)
         {
             // A probability of 0.25 gives 25 copies in the pool.
@@ -138,7 +135,7 @@ public class PropsProceduralGeneration : MonoBehaviour
     void Update()
     {
         //Generate Props on trigger
-        if (Camera.main.GetComponent<GameManagerScript>().TotalDistance - tmp > distance_trigger)
+        if (Camera.main.GetComponent<GameManagerScript>().TotalDistance - last_props_distance > distance_trigger)
         {
             // Usually 0 to 7 groups, but one time in ten a burst of 20 to 39. The next trigger
             // lengthens with the count, so 5 groups wait 100 to 799.
@@ -152,11 +149,11 @@ public class PropsProceduralGeneration : MonoBehaviour
                 GenerateProp(this.gameObject);
             }
             distance_trigger = Random.Range(100 , 300 + RandomProps*100);
-            tmp = Camera.main.GetComponent<GameManagerScript>().TotalDistance;
+            last_props_distance = Camera.main.GetComponent<GameManagerScript>().TotalDistance;
         }
 
         //Generate Big Props on trigger
-        if (Camera.main.GetComponent<GameManagerScript>().TotalDistance - tmp2 > distance_trigger2)
+        if (Camera.main.GetComponent<GameManagerScript>().TotalDistance - last_big_props_distance > big_props_distance_trigger)
         {
             // Select a random object in the pools
             RaycastHit terrain;
@@ -167,12 +164,12 @@ public class PropsProceduralGeneration : MonoBehaviour
                 GameManagerScript.all_obj.Add(NewProp);
                 AllProps.Add(NewProp);
             }
-            distance_trigger2 = Random.Range(1000, 2000);
-            tmp2 = Camera.main.GetComponent<GameManagerScript>().TotalDistance;
+            big_props_distance_trigger = Random.Range(1000, 2000);
+            last_big_props_distance = Camera.main.GetComponent<GameManagerScript>().TotalDistance;
         }
 
         //Generate Portal on trigger
-        if (Camera.main.GetComponent<GameManagerScript>().TotalDistance - tmp3 > distance_trigger3)
+        if (Camera.main.GetComponent<GameManagerScript>().TotalDistance - last_portal_distance > portal_distance_trigger)
         {
             RaycastHit terrain;
             if (Physics.Raycast(new Vector3(Camera.main.GetComponent<GameManagerScript>().currentChunk.transform.position.x, 200.0f, this.gameObject.transform.position.z + 100.0f), -Vector3.up, out terrain, 500.0f))
@@ -189,8 +186,8 @@ public class PropsProceduralGeneration : MonoBehaviour
                 GameManagerScript.all_obj.Add(NewProp);
                 AllProps.Add(NewProp);
             }
-            distance_trigger3 = Random.Range(1000, 2000);
-            tmp3 = Camera.main.GetComponent<GameManagerScript>().TotalDistance;
+            portal_distance_trigger = Random.Range(1000, 2000);
+            last_portal_distance = Camera.main.GetComponent<GameManagerScript>().TotalDistance;
         }
 
     }
