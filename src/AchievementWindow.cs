@@ -17,16 +17,16 @@ public class AchievementWindow : Window
 		// Rows are matched by position to ActiveAchievements in UpdateCurrentAchievementDisplay.
 		for (int i = 0; i < AchievementManager.Instance.NumberOfAchievements; i++)
 		{
-			this.objectives.Add(UnityEngine.Object.Instantiate<GameObject>(this.currentAchievementPrefab, this.currentAchievementPanel.transform));
+			this.objectives.Add(Instantiate(this.currentAchievementPrefab, this.currentAchievementPanel.transform));
 		}
-		EventManager.Instance.OnNewAchievementUnlockedEvent += new EventManager.AchievementState(this.DisplayNewAchievement);
-		EventManager.Instance.OnAchievementAchievedEvent += new EventManager.AchievementState(this.DisplayAchievementArchieved);
-		EventManager.Instance.OnUpdateAchievementDisplay += new EventManager.AchievementEvents(this.UpdateCurrentAchievementDisplay);
+		EventManager.Instance.OnNewAchievementUnlockedEvent += this.DisplayNewAchievement;
+		EventManager.Instance.OnAchievementAchievedEvent += this.DisplayAchievementArchieved;
+		EventManager.Instance.OnUpdateAchievementDisplay += this.UpdateCurrentAchievementDisplay;
 	}
 
 	private void DisplayNewAchievement(Achievement _newAchievement)
 	{
-		GameObject element = UnityEngine.Object.Instantiate<GameObject>(this.newAchievedAchievementPrefab, this.newAchievedAchievementPanel.transform);
+		GameObject element = Instantiate(this.newAchievedAchievementPrefab, this.newAchievedAchievementPanel.transform);
 		element.GetComponent<NewAchievedUIElement>().Text.text = _newAchievement.GetAchievementObjective();
 	}
 
@@ -34,32 +34,31 @@ public class AchievementWindow : Window
 	{
 		// The banner spawns 700 units ahead of the camera and is tracked in all_obj until it is
 		// destroyed.
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.AchievementPrefab, new Vector3(UnityEngine.Camera.main.transform.position.x, UnityEngine.Camera.main.transform.position.y, UnityEngine.Camera.main.transform.position.z + 700f), Quaternion.identity);
-		GameManagerScript.all_obj.Add(gameObject);
+		GameObject banner = Instantiate(this.AchievementPrefab, new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y, Camera.main.transform.position.z + 700f), Quaternion.identity);
+		GameManagerScript.all_obj.Add(banner);
 		// The format has only {0}, so the banner shows only the name.
-		gameObject.GetComponentInChildren<TextMesh>().text = string.Format("{0}", _completedAchievement.Name, _completedAchievement.GetAchievementObjective());
-		base.StartCoroutine(this.Dissolve(gameObject));
+		banner.GetComponentInChildren<TextMesh>().text = string.Format("{0}", _completedAchievement.Name, _completedAchievement.GetAchievementObjective());
+		StartCoroutine(this.Dissolve(banner));
 	}
 
-	private IEnumerator Dissolve(GameObject achievement)
+	private IEnumerator Dissolve(GameObject banner)
 	{
 		// Each banner gets its own material copy, so the dissolve tween leaves DissolveMat
 		// unchanged.
 		Material mymat = new Material(this.DissolveMat);
-		achievement.GetComponentInChildren<Renderer>().material = mymat;
-		achievement.GetComponentInChildren<Renderer>().material.SetFloat("_Dissolvepower", 0f);
-		achievement.GetComponentInChildren<Renderer>().material.DOFloat(1f, "_Dissolvepower", 2f);
+		banner.GetComponentInChildren<Renderer>().material = mymat;
+		banner.GetComponentInChildren<Renderer>().material.SetFloat("_Dissolvepower", 0f);
+		banner.GetComponentInChildren<Renderer>().material.DOFloat(1f, "_Dissolvepower", 2f);
 		// The 4 seconds include the 2-second fade-in, so the banner stays fully shown for about 2
 		// seconds before the 2-second fade-out.
 		yield return new WaitForSeconds(4f);
-		achievement.GetComponentInChildren<Renderer>().material.DOFloat(0f, "_Dissolvepower", 2f);
+		banner.GetComponentInChildren<Renderer>().material.DOFloat(0f, "_Dissolvepower", 2f);
 		yield return new WaitForSeconds(2f);
-		GameManagerScript.all_obj.Remove(achievement);
+		GameManagerScript.all_obj.Remove(banner);
 		// The banner's material copies go with it.
-		UnityEngine.Object.Destroy(achievement.GetComponentInChildren<Renderer>().material);
-		UnityEngine.Object.Destroy(mymat);
-		UnityEngine.Object.Destroy(achievement);
-		yield break;
+		Destroy(banner.GetComponentInChildren<Renderer>().material);
+		Destroy(mymat);
+		Destroy(banner);
 	}
 
 	private void UpdateCurrentAchievementDisplay()
@@ -80,7 +79,7 @@ public class AchievementWindow : Window
 				this.objectives[i].transform.GetChild(0).GetComponentInChildren<Image>().enabled = true;
 				// Strike width is 0.0162 per character + 0.125. For example, 30 characters gives
 				// 0.611.
-				this.objectives[i].transform.GetChild(0).transform.GetChild(0).GetComponentInChildren<RectTransform>().localScale = new Vector3(0.0162f * (float)this.objectives[i].GetComponent<ObjectiveUIElement>().Text.text.Length + 0.125f, 1f, 1f);
+				this.objectives[i].transform.GetChild(0).transform.GetChild(0).GetComponentInChildren<RectTransform>().localScale = new Vector3(0.0162f * this.objectives[i].GetComponent<ObjectiveUIElement>().Text.text.Length + 0.125f, 1f, 1f);
 			}
 			else
 			{
