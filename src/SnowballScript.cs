@@ -12,7 +12,7 @@ public class SnowballScript : MonoBehaviour
 		this.skidmarksController = GameObject.Find("Skidmarks").GetComponent<Skidmarks>();
 		// TrailFX is replaced by its own instance, so from here on it refers to the spawned trail
 		// and not the prefab.
-		this.TrailFX = UnityEngine.Object.Instantiate<GameObject>(this.TrailFX, base.transform.position, Quaternion.identity);
+		this.TrailFX = Instantiate(this.TrailFX, transform.position, Quaternion.identity);
 		GameManagerScript.all_obj.Add(this.TrailFX);
 		this.trail_settings = this.TrailFX.GetComponent<ParticleSystem>().main;
 	}
@@ -22,13 +22,13 @@ public class SnowballScript : MonoBehaviour
 		// Per-ball factor from 0.5 to 0.8 that scales how fast a follower blends toward the
 		// leader's velocity.
 		this.decalage = UnityEngine.Random.Range(0.5f, 0.8f);
-		this.rb = base.transform.GetComponent<Rigidbody>();
+		this.rb = transform.GetComponent<Rigidbody>();
 		// A ball that starts under a held finger does not take that finger as a new press.
 		this.mouse_held = Input.GetMouseButton(0) && !Input.GetMouseButtonDown(0);
 		if (!this.isLeader)
 		{
 			// Followers start at the leader's current forward speed.
-			this.rb.velocity = new Vector3(this.horizontal, this.rb.velocity.y, UnityEngine.Camera.main.GetComponent<GameManagerScript>().LeaderVelocity.z);
+			this.rb.velocity = new Vector3(this.horizontal, this.rb.velocity.y, Camera.main.GetComponent<GameManagerScript>().LeaderVelocity.z);
 		}
 	}
 
@@ -36,15 +36,15 @@ public class SnowballScript : MonoBehaviour
 	{
 		// Keeps the trail just under the ball, 1.2 times the collider's half-height below its
 		// centre.
-		this.TrailFX.transform.position = new Vector3(base.transform.position.x, base.transform.position.y - base.transform.GetComponent<Collider>().bounds.extents.y * 1.2f, base.transform.position.z);
-		this.TrailFX.transform.localScale = base.transform.localScale * 0.75f;
+		this.TrailFX.transform.position = new Vector3(transform.position.x, transform.position.y - transform.GetComponent<Collider>().bounds.extents.y * 1.2f, transform.position.z);
+		this.TrailFX.transform.localScale = transform.localScale * 0.75f;
 		// A ball less than 6 units ahead of the camera on z is removed.
-		if (base.transform.position.z < UnityEngine.Camera.main.transform.position.z + 6f)
+		if (transform.position.z < Camera.main.transform.position.z + 6f)
 		{
-			UnityEngine.Camera.main.GetComponent<GameManagerScript>().DestroySnowball(base.gameObject, false);
+			Camera.main.GetComponent<GameManagerScript>().DestroySnowball(gameObject, false);
 		}
 		if (this.real_speed > 5f && this.IsGrounded() && this.ScaleFactor > 0f && 
-			base.transform.localScale.x < this.MaxSize)
+			transform.localScale.x < this.MaxSize)
 		{
 			// Growth per frame is real_speed / (100000 - ScaleFactor * 10000). For example, speed
 			// 20 with ScaleFactor 5 gives 20 / 50000 = 0.0004. The divisor stays positive only
@@ -56,9 +56,9 @@ public class SnowballScript : MonoBehaviour
 			}
 		}
 		// Any ball that gets farther along z than the current leader takes over as leader.
-		if (UnityEngine.Camera.main.GetComponent<GameManagerScript>().Leader != null && UnityEngine.Camera.main.GetComponent<GameManagerScript>().Leader.position.z < base.transform.position.z)
+		if (Camera.main.GetComponent<GameManagerScript>().Leader != null && Camera.main.GetComponent<GameManagerScript>().Leader.position.z < transform.position.z)
 		{
-			UnityEngine.Camera.main.GetComponent<GameManagerScript>().NewLeader(base.gameObject);
+			Camera.main.GetComponent<GameManagerScript>().NewLeader(gameObject);
 		}
 		// Smoothed speed, so the growth threshold (5) and the rock threshold (20) react with a
 		// lag.
@@ -75,26 +75,26 @@ public class SnowballScript : MonoBehaviour
 			if (this.last_mousepos == Vector3.zero)
 			{
 				// Screen centre divided by amplitude, so Newpos * amplitude maps back to pixels.
-				this.last_mousepos = new Vector2((float)Screen.width / 2f, (float)Screen.height / 2f) * (1f / this.amplitude);
+				this.last_mousepos = new Vector2(Screen.width / 2f, Screen.height / 2f) * (1f / this.amplitude);
 			}
 			this.StartPos = Input.touches[0].position;
 		}
 		if (!Input.GetMouseButton(0) && this.mouse_held)
 		{
-			this.last_mousepos = new Vector2((float)Screen.width / 2f, (float)Screen.height / 2f) * (1f / this.amplitude);
+			this.last_mousepos = new Vector2(Screen.width / 2f, Screen.height / 2f) * (1f / this.amplitude);
 		}
 		this.mouse_held = Input.GetMouseButton(0);
 		if (Input.GetMouseButton(0))
 		{
 			this.first_touch = true;
-			Vector3 vector = Input.touches[0].position;
-			this.Newpos = this.last_mousepos + (vector - this.StartPos);
+			Vector3 touchPosition = Input.touches[0].position;
+			this.Newpos = this.last_mousepos + (touchPosition - this.StartPos);
 			// Depth equal to the camera-to-ball distance makes ScreenToWorldPoint project at the
 			// ball's depth.
-			this.Newpos.z = Vector3.Distance(UnityEngine.Camera.main.transform.position, base.transform.position);
+			this.Newpos.z = Vector3.Distance(Camera.main.transform.position, transform.position);
 			if (this.isLeader)
 			{
-				float x = UnityEngine.Camera.main.ScreenToWorldPoint(new Vector3(this.Newpos.x * this.amplitude, this.Newpos.y * this.amplitude, this.Newpos.z)).x;
+				float x = Camera.main.ScreenToWorldPoint(new Vector3(this.Newpos.x * this.amplitude, this.Newpos.y * this.amplitude, this.Newpos.z)).x;
 				// Steering target is clamped to x within -115 to 115.
 				if (x > 115f)
 				{
@@ -104,7 +104,7 @@ public class SnowballScript : MonoBehaviour
 				{
 					x = -115f;
 				}
-				this.direction_cube.position = new Vector3(x, this.direction_cube.position.y, base.transform.position.z);
+				this.direction_cube.position = new Vector3(x, this.direction_cube.position.y, transform.position.z);
 			}
 			this.thrust = this.speed;
 		}
@@ -125,21 +125,19 @@ public class SnowballScript : MonoBehaviour
 			}
 		}
 		// Example: a gap of 4 to the direction cube with horizontal_speed 25 gives 4 * 2.5 = 10.
-		this.horizontal = (this.direction_cube.position.x - base.transform.position.x) * (this.horizontal_speed / 10f);
-		ParticleSystem.EmissionModule emission;
+		this.horizontal = (this.direction_cube.position.x - transform.position.x) * (this.horizontal_speed / 10f);
 		RaycastHit raycastHit;
 		if (this.IsGrounded())
 		{
-			emission = this.TrailFX.GetComponent<ParticleSystem>().emission;
-			this.skidmarksController.MARK_WIDTH = base.transform.localScale.x * 1.5f;
-			if (Physics.Raycast(base.transform.position, -Vector3.up, out raycastHit, 50f))
+			this.skidmarksController.MARK_WIDTH = transform.localScale.x * 1.5f;
+			if (Physics.Raycast(transform.position, -Vector3.up, out raycastHit, 50f))
 			{
-				Debug.DrawLine(base.transform.position, raycastHit.point, Color.black);
+				Debug.DrawLine(transform.position, raycastHit.point, Color.black);
 				if (raycastHit.transform.gameObject.tag == "Ground" && this.CanSkid)
 				{
 					// 0.3 minus the gap between the collider bottom and the ground, floored at
 					// 0.2. The trail alpha is twice this value.
-					this.intensity = 0.3f - (Vector3.Distance(raycastHit.point, base.transform.position) - base.transform.GetComponent<Collider>().bounds.extents.y);
+					this.intensity = 0.3f - (Vector3.Distance(raycastHit.point, transform.position) - transform.GetComponent<Collider>().bounds.extents.y);
 					if (this.intensity < 0.2f)
 					{
 						this.intensity = 0.2f;
@@ -162,32 +160,31 @@ public class SnowballScript : MonoBehaviour
 		{
 			// In the air, five extra times gravity applies, and an inertia of 0.1 makes the
 			// steering blend rate Time.deltaTime * 10.
-			base.GetComponent<Rigidbody>().AddForce(Physics.gravity * 5f);
+			GetComponent<Rigidbody>().AddForce(Physics.gravity * 5f);
 			this.horizontal_inertia = 0.1f;
-			emission = this.TrailFX.GetComponent<ParticleSystem>().emission;
 			this.trail_settings.startColor = new Color(this.TrailFX.GetComponent<ParticleSystem>().main.startColor.color.r, this.TrailFX.GetComponent<ParticleSystem>().main.startColor.color.g, this.TrailFX.GetComponent<ParticleSystem>().main.startColor.color.b, 0f);
 			this.lastSkid = -1;
 		}
-		if (Physics.Raycast(base.transform.position, -Vector3.up, out raycastHit, 50f))
+		if (Physics.Raycast(transform.position, -Vector3.up, out raycastHit, 50f))
 		{
-			Debug.DrawLine(base.transform.position, raycastHit.point, Color.black);
+			Debug.DrawLine(transform.position, raycastHit.point, Color.black);
 			// Target is 50 minus 15 times the ground distance (10 times when grounded), clamped to
 			// 0 to 25. For example, airborne at 3 gives 5, and grounded at 2 gives 30, clamped to
 			// 25.
-			float b = 50f - 15f * Vector3.Distance(base.transform.position, raycastHit.point);
+			float targetHorizontalSpeed = 50f - 15f * Vector3.Distance(transform.position, raycastHit.point);
 			if (this.IsGrounded())
 			{
-				b = 50f - 10f * Vector3.Distance(base.transform.position, raycastHit.point);
+				targetHorizontalSpeed = 50f - 10f * Vector3.Distance(transform.position, raycastHit.point);
 			}
-			if (b < 0f)
+			if (targetHorizontalSpeed < 0f)
 			{
-				b = 0f;
+				targetHorizontalSpeed = 0f;
 			}
-			if (b > 25f)
+			if (targetHorizontalSpeed > 25f)
 			{
-				b = 25f;
+				targetHorizontalSpeed = 25f;
 			}
-			this.horizontal_speed = Mathf.Lerp(this.horizontal_speed, b, Time.deltaTime * 2f);
+			this.horizontal_speed = Mathf.Lerp(this.horizontal_speed, targetHorizontalSpeed, Time.deltaTime * 2f);
 		}
 		if (Input.GetMouseButton(0))
 		{
@@ -197,7 +194,7 @@ public class SnowballScript : MonoBehaviour
 			}
 			else
 			{
-				this.rb.velocity = Vector3.Lerp(this.rb.velocity, new Vector3(this.horizontal, this.rb.velocity.y, UnityEngine.Camera.main.GetComponent<GameManagerScript>().LeaderVelocity.z), Time.deltaTime / this.horizontal_inertia * this.decalage);
+				this.rb.velocity = Vector3.Lerp(this.rb.velocity, new Vector3(this.horizontal, this.rb.velocity.y, Camera.main.GetComponent<GameManagerScript>().LeaderVelocity.z), Time.deltaTime / this.horizontal_inertia * this.decalage);
 			}
 			if (this.rb.velocity.magnitude < this.max_speed && this.IsGrounded())
 			{
@@ -214,9 +211,9 @@ public class SnowballScript : MonoBehaviour
 			if (this.isLeader)
 			{
 				// Followers read these values for their own velocity blend.
-				UnityEngine.Camera.main.GetComponent<GameManagerScript>().LeaderVelocity = this.rb.velocity;
-				UnityEngine.Camera.main.GetComponent<GameManagerScript>().LeaderHorizontal = this.horizontal;
-				UnityEngine.Camera.main.GetComponent<GameManagerScript>().Leader = base.transform;
+				Camera.main.GetComponent<GameManagerScript>().LeaderVelocity = this.rb.velocity;
+				Camera.main.GetComponent<GameManagerScript>().LeaderHorizontal = this.horizontal;
+				Camera.main.GetComponent<GameManagerScript>().Leader = transform;
 			}
 		}
 		if (Input.GetKeyUp(KeyCode.A))
@@ -231,32 +228,32 @@ public class SnowballScript : MonoBehaviour
 	/// </summary>
 	private bool IsGrounded()
 	{
-		float y = base.transform.GetComponent<Collider>().bounds.extents.y;
+		float halfHeight = transform.GetComponent<Collider>().bounds.extents.y;
 		bool result = false;
 		RaycastHit raycastHit;
-		if (Physics.Raycast(base.transform.position, -Vector3.up, out raycastHit, y + 0.1f))
+		if (Physics.Raycast(transform.position, -Vector3.up, out raycastHit, halfHeight + 0.1f))
 		{
-			Debug.DrawLine(base.transform.position, raycastHit.point, Color.red);
+			Debug.DrawLine(transform.position, raycastHit.point, Color.red);
 			result = true;
 		}
-		else if (Physics.Raycast(new Vector3(base.transform.position.x, base.transform.position.y, base.transform.position.z + 1f), -Vector3.up, out raycastHit, y + 0.3f))
+		else if (Physics.Raycast(new Vector3(transform.position.x, transform.position.y, transform.position.z + 1f), -Vector3.up, out raycastHit, halfHeight + 0.3f))
 		{
-			Debug.DrawLine(base.transform.position, raycastHit.point, Color.blue);
+			Debug.DrawLine(transform.position, raycastHit.point, Color.blue);
 			result = true;
 		}
-		else if (Physics.Raycast(new Vector3(base.transform.position.x, base.transform.position.y, base.transform.position.z - 1f), -Vector3.up, out raycastHit, y + 0.3f))
+		else if (Physics.Raycast(new Vector3(transform.position.x, transform.position.y, transform.position.z - 1f), -Vector3.up, out raycastHit, halfHeight + 0.3f))
 		{
-			Debug.DrawLine(base.transform.position, raycastHit.point, Color.green);
+			Debug.DrawLine(transform.position, raycastHit.point, Color.green);
 			result = true;
 		}
-		else if (Physics.Raycast(new Vector3(base.transform.position.x - 1f, base.transform.position.y, base.transform.position.z), -Vector3.up, out raycastHit, y + 0.3f))
+		else if (Physics.Raycast(new Vector3(transform.position.x - 1f, transform.position.y, transform.position.z), -Vector3.up, out raycastHit, halfHeight + 0.3f))
 		{
-			Debug.DrawLine(base.transform.position, raycastHit.point, Color.magenta);
+			Debug.DrawLine(transform.position, raycastHit.point, Color.magenta);
 			result = true;
 		}
-		else if (Physics.Raycast(new Vector3(base.transform.position.x + 1f, base.transform.position.y, base.transform.position.z), -Vector3.up, out raycastHit, y + 0.3f))
+		else if (Physics.Raycast(new Vector3(transform.position.x + 1f, transform.position.y, transform.position.z), -Vector3.up, out raycastHit, halfHeight + 0.3f))
 		{
-			Debug.DrawLine(base.transform.position, raycastHit.point, Color.yellow);
+			Debug.DrawLine(transform.position, raycastHit.point, Color.yellow);
 			result = true;
 		}
 		return result;
@@ -268,7 +265,7 @@ public class SnowballScript : MonoBehaviour
 		if (col.gameObject.tag == "Obstacle" && this.real_speed > 20f)
 		{
 			EventManager.Instance.CallOnRockHitExplosion();
-			UnityEngine.Camera.main.GetComponent<GameManagerScript>().DestroySnowball(base.gameObject, true);
+			Camera.main.GetComponent<GameManagerScript>().DestroySnowball(gameObject, true);
 		}
 	}
 
@@ -276,14 +273,14 @@ public class SnowballScript : MonoBehaviour
 	{
 		if (col.gameObject.tag == "PrePortal")
 		{
-			UnityEngine.Camera.main.GetComponent<BiomeManager>().PrePortalEffects(col.transform.parent.GetComponent<PortalIndex>().PrePortalEffect);
+			Camera.main.GetComponent<BiomeManager>().PrePortalEffects(col.transform.parent.GetComponent<PortalIndex>().PrePortalEffect);
 		}
 		if (col.gameObject.tag == "Portal")
 		{
 			// Disabling the trigger makes each portal change the biome only once.
 			col.enabled = false;
 			// PortalIndex.index counts from 1, and ChangeBiome takes it minus one.
-			UnityEngine.Camera.main.GetComponent<BiomeManager>().ChangeBiome(col.gameObject.GetComponent<PortalIndex>().index - 1);
+			Camera.main.GetComponent<BiomeManager>().ChangeBiome(col.gameObject.GetComponent<PortalIndex>().index - 1);
 		}
 	}
 
