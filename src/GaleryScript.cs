@@ -19,9 +19,9 @@ public class GaleryScript : MonoBehaviour
 			// LoadImage resizes this 2x2 placeholder to the image's real size.
 			Texture2D texture2D = new Texture2D(2, 2);
 			texture2D.LoadImage(File.ReadAllBytes(fileInfo.FullName));
-			Sprite sprite = Sprite.Create(texture2D, new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), new Vector2(0.5f, 0.5f), 100f);
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.img_prefab, base.transform.GetChild(0));
-			gameObject.GetComponent<Image>().sprite = sprite;
+			Sprite sprite = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f), 100f);
+			GameObject tile = Instantiate(this.img_prefab, transform.GetChild(0));
+			tile.GetComponent<Image>().sprite = sprite;
 		}
 	}
 

@@ -8,8 +8,8 @@ public class NewAchievedUIElement : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		this.Image = base.GetComponent<Image>();
-		this.Text = base.GetComponentInChildren<Text>();
+		this.Image = GetComponent<Image>();
+		this.Text = GetComponentInChildren<Text>();
 	}
 
 	[HideInInspector]
