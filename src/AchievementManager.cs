@@ -37,7 +37,7 @@ public class AchievementManager : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        this.StringsActiveObjectives = new string[3];
+        this.StringsActiveObjectives = new string[numberOfAchievements];
         // Achievements are built on the launch event because their constructors subscribe to
         // EventManager.Instance, which must exist by then.
         EventManager.Instance.OnGameLaunchEvent += InitAchievements;

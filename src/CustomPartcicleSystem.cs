@@ -18,7 +18,7 @@ public class CustomPartcicleSystem : MonoBehaviour
     {
         for (int i = 0; i < max_particles; i++)
         {
-            GameObject temp = (GameObject)Instantiate(SnowSmokePrefab, Vector3.zero, Quaternion.identity);
+            GameObject temp = Instantiate(SnowSmokePrefab, Vector3.zero, Quaternion.identity);
             AllSmoke.Add(temp);
             temp.SetActive(false);
         }

@@ -97,13 +97,13 @@ public class GameManagerScript : MonoBehaviour
         if (start_lead == false)
         {
             // Keep world position is true, so the local position is reset to zero straight after.
-            GameObject newSideCube = (GameObject)Object.Instantiate(SideCubePrefab, DirectionCube.transform, true);
+            GameObject newSideCube = Object.Instantiate(SideCubePrefab, DirectionCube.transform, true);
             newSideCube.transform.localPosition = Vector3.zero;
             SideCubes.Add(newSideCube);
             all_obj.Add(newSideCube);
 
             ReorderSideCubes();
-            GameObject newSnowBall = (GameObject)Object.Instantiate(SnowBallPrefab, pos, Quaternion.identity);
+            GameObject newSnowBall = Object.Instantiate(SnowBallPrefab, pos, Quaternion.identity);
             newSnowBall.GetComponent<SnowballScript>().direction_cube = newSideCube.transform;
             newSnowBall.GetComponent<SnowballScript>().isLeader = false;
             newSnowBall.transform.localScale = new Vector3(scale, scale, scale);
@@ -113,7 +113,7 @@ public class GameManagerScript : MonoBehaviour
         }
         else
         {
-            GameObject newSnowBall = (GameObject)Object.Instantiate(SnowBallPrefab, pos, Quaternion.identity);
+            GameObject newSnowBall = Object.Instantiate(SnowBallPrefab, pos, Quaternion.identity);
             newSnowBall.GetComponent<SnowballScript>().direction_cube = DirectionCube.transform;
             newSnowBall.GetComponent<SnowballScript>().isLeader = true;
             Leader = newSnowBall.transform;
@@ -400,7 +400,7 @@ public class GameManagerScript : MonoBehaviour
                 }
             }
 
-            GameObject fx = (GameObject)Instantiate(ExplosionFX, snowball.transform.position, Quaternion.identity);
+            GameObject fx = Instantiate(ExplosionFX, snowball.transform.position, Quaternion.identity);
             fx.transform.localScale = snowball.transform.localScale * 0.6f;
             all_obj.Add(fx);
             
@@ -468,7 +468,7 @@ public class GameManagerScript : MonoBehaviour
 
         previousChunk = currentChunk;
         // Spawn new chunk
-        currentChunk = (GameObject)Instantiate(LevelChunks[Random.Range(0, LevelChunks.Count)], new Vector3(previousChunk.transform.position.x,
+        currentChunk = Instantiate(LevelChunks[Random.Range(0, LevelChunks.Count)], new Vector3(previousChunk.transform.position.x,
                                                                                                             previousChunk.transform.position.y - 100.0f,
                                                                                                             previousChunk.transform.position.z + 1200.0f), Quaternion.identity);
         currentChunk.GetComponent<Renderer>().material = Camera.main.GetComponent<BiomeManager>().Ground_materials[Camera.main.GetComponent<BiomeManager>().currentBiome];

@@ -37,7 +37,7 @@ public class PropsProceduralGeneration : MonoBehaviour
             RouleMaPool.Add(new List<GameObject>());
             for (int j = 0; j < probability[i] * 100.0f; j++)
             {
-                GameObject prop = (GameObject)Instantiate(Props[i], Vector3.zero, Quaternion.identity);
+                GameObject prop = Instantiate(Props[i], Vector3.zero, Quaternion.identity);
                 RouleMaPool[i].Add(prop);
                 AllProps.Add(prop);
             }
@@ -160,7 +160,7 @@ public class PropsProceduralGeneration : MonoBehaviour
             // Casts 100 ahead of this generator, above the centre of the current chunk.
             if (Physics.Raycast(new Vector3(Camera.main.GetComponent<GameManagerScript>().currentChunk.transform.position.x, 200.0f, this.gameObject.transform.position.z + 100.0f), -Vector3.up, out terrain, 500.0f))
             {
-                GameObject NewProp = (GameObject)Instantiate(BIG_Props[Random.Range(0, BIG_Props.Count)], terrain.point, Quaternion.identity);
+                GameObject NewProp = Instantiate(BIG_Props[Random.Range(0, BIG_Props.Count)], terrain.point, Quaternion.identity);
                 GameManagerScript.all_obj.Add(NewProp);
                 AllProps.Add(NewProp);
             }
@@ -182,7 +182,7 @@ public class PropsProceduralGeneration : MonoBehaviour
                     selectedPortal = Random.Range(0, Portals.Count);
                 }
                 // Raised 10 above the ground.
-                GameObject NewProp = (GameObject)Instantiate(Portals[selectedPortal], new Vector3(terrain.point.x, terrain.point.y+10.0f, terrain.point.z), Quaternion.Euler(new Vector3(90.0f, 180.0f, 0.0f)));             
+                GameObject NewProp = Instantiate(Portals[selectedPortal], new Vector3(terrain.point.x, terrain.point.y+10.0f, terrain.point.z), Quaternion.Euler(new Vector3(90.0f, 180.0f, 0.0f)));             
                 GameManagerScript.all_obj.Add(NewProp);
                 AllProps.Add(NewProp);
             }
