@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One short test a job, through the scene as the program runs it.</summary>
-public class JobTests
+/// <summary>One short test for each thing the game does, through the scene as the program runs it.</summary>
+public class FeatureTests
 {
     [Fact]
     public void LaunchActivatesTheThreeChainHeadsOneSecondLater()
